@@ -39,7 +39,7 @@ public class WebAPI : MonoBehaviour
 	/// </summary>
 	void Awake ()
 	{
-		if (this.server == ServerType.localhost) {
+		if (this.server == ServerType.local_server_for_web) {
 			this.apiUrl = localDomain + apiUrl;
 			this.photoUploadUrl = localDomain + photoUploadUrl;
 			this.photoUrl = localDomain + photoUrl;

@@ -149,7 +149,7 @@ namespace SimpleJSON
 		/// </summary>
 		public override void Serialize (System.IO.BinaryWriter aWriter)
 		{
-			aWriter.Write((byte)JSONBinaryTag.ValueDictionary);
+			aWriter.Write((byte)JSONBinaryTag.Class);
 			aWriter.Write(m_Dict.Count);
 			foreach(string K in m_Dict.Keys)
 			{
@@ -245,7 +245,7 @@ namespace SimpleJSON
 				aWriter.Write(AsBool);
 				return;
 			}
-			aWriter.Write((byte)JSONBinaryTag.StringValue);
+			aWriter.Write((byte)JSONBinaryTag.Value);
 			aWriter.Write(m_Data);
 		}
 	}
