@@ -59,8 +59,12 @@ public class WebAPI : MonoBehaviour
 
 	#region enter infomation as new user
 
+	/// <summary>
+	/// The page opens its new-user dialog; its answer comes back through getNewUserDatafromWeb.
+	/// </summary>
 	public void openNewUserDialog ()
 	{
+		Application.ExternalCall ("webNewUserDialog");
 	}
 
 	public void getNewUserDatafromWeb (string jsonData)

@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Microsoft.AspNetCore.Builder;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>A fresh back end stand-in on a free loopback port; the page address points at it.</summary>
+public sealed class Server : IDisposable
+{
+	public readonly WebApplication App;
+	public readonly string Url, Photos;
+
+	public Server()
+	{
+		Photos = Directory.CreateTempSubdirectory("spaceman").FullName;
+		App = SpacemanServer.Build(new[] { "--urls", "http://127.0.0.1:0", "--PhotoFolder", Photos, "--SpacemansPerDay", "3", "--DisplaySeconds", "45" });
+		App.StartAsync().GetAwaiter().GetResult();
+		Url = App.Urls.First();
+		Environment.SetEnvironmentVariable("SPACEMAN_PAGE_URL", Url + "/Web/index.html");
+		Host.Logs.Clear();
+	}
+
+	public void Dispose() { App.StopAsync().GetAwaiter().GetResult(); App.DisposeAsync().AsTask().GetAwaiter().GetResult(); }
+}
+
+/// <summary>Records the messages WebAPI sends to its callback catcher.</summary>
+public class Catcher : MonoBehaviour
+{
+	public readonly List<string> got = new List<string>();
+	public SpacemanUserData user;
+	public Texture2D photo;
+	void userDataOK() { got.Add("userDataOK"); }
+	void UploadFinished() { got.Add("UploadFinished"); }
+	void UploadFailed() { got.Add("UploadFailed"); }
+	void WWWError() { got.Add("WWWError"); }
+	void getUsersOK() { got.Add("getUsersOK"); }
+	void getUserData(SpacemanUserData u) { got.Add("getUserData"); user = u; }
+	void getPhotoFromWeb(Texture2D t) { got.Add("getPhotoFromWeb"); photo = t; }
+}
+
+public static class Play
+{
+	public static void Frames(float seconds)
+	{
+		for (int i = 0; i < Math.Round(seconds * 60); i++) Host.Step(1 / 60f);
+	}
+}
