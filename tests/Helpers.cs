@@ -43,6 +43,11 @@ public class Catcher : MonoBehaviour
 
 public static class Play
 {
+	/// <summary>Typed commands, as the player takes them.</summary>
+	public static void Cmd(params string[] lines) { foreach (string l in lines) Player.Run(l); }
+	public static GameObject Go(string name) { return Host.Find(name); }
+	public static T Get<T>(string name) where T : class { return Host.Find(name).GetComponent<T>(); }
+
 	public static void Frames(float seconds)
 	{
 		for (int i = 0; i < Math.Round(seconds * 60); i++) Host.Step(1 / 60f);

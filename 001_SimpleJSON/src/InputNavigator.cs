@@ -19,6 +19,11 @@ public class InputNavigator : MonoBehaviour, IDeselectHandler, IEventSystemHandl
     /// Tab handling acts only while this object's selectable holds the selection.
     /// </summary>
     private bool _isSelect;
+    /// <summary>
+    /// When the Tab was last acted on: the field it selects runs its Update later in the same frame
+    /// and would move the selection a second time.
+    /// </summary>
+    private static float tabHandledAt = -1;
     void Start () {
        
          system = EventSystem.current;
@@ -26,10 +31,11 @@ public class InputNavigator : MonoBehaviour, IDeselectHandler, IEventSystemHandl
 	
 	// Update is called once per frame
 	void Update () {
-	if(Input.GetKeyDown(KeyCode.Tab))
+	if(Input.GetKeyDown(KeyCode.Tab) && tabHandledAt != Time.time)
         {
             if(_isSelect)
             {
+                tabHandledAt = Time.time;
                 Selectable next = null;
                 if (Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift))
                 {

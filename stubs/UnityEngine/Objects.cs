@@ -64,7 +64,7 @@ namespace UnityEngine
 		}
 		public Transform transform { get { return (Transform)components[0]; } }
 		public GameObject gameObject { get { return this; } }
-		public bool activeInHierarchy { get { return !destroyed && activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
+		public bool activeInHierarchy { get { return !destroyed && !prefab && activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
 		public static GameObject Find(string name)
 		{

@@ -51,6 +51,14 @@ namespace UnityEngine
 					foreach (var b in g.components.OfType<Behaviour>().ToList()) Wake(b);
 		}
 
+		/// <summary>A scene object by name, active or not and not about to be destroyed; "name#2" is the second of that name.</summary>
+		public static GameObject Find(string name)
+		{
+			int n = 1, i = name.LastIndexOf('#');
+			if (i > 0 && int.TryParse(name.Substring(i + 1), out n)) name = name.Substring(0, i); else n = 1;
+			return objects.Where(g => g.name == name && !toDestroy.Contains(g)).Skip(n - 1).FirstOrDefault();
+		}
+
 		/// <summary>A template object outside the scene, for Instantiate.</summary>
 		public static GameObject Prefab(string name) { return new GameObject(name, true); }
 
@@ -81,6 +89,7 @@ namespace UnityEngine
 			Time.time += dt;
 			foreach (var b in Live().Where(b => b.enabled && !b.started).ToList())
 			{
+				if (!b.gameObject.activeInHierarchy || !b.enabled || b.destroyed) continue;
 				b.started = true;
 				CallMessage(b, "Start");
 			}
@@ -161,7 +170,7 @@ namespace UnityEngine
 			catch (Exception e)
 			{
 				while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
-				Debug.LogError(e.GetType().Name + ": " + e.Message);
+				Debug.LogError(e.GetType().Name + ": " + e.Message.Split('\n')[0]);
 			}
 		}
 
