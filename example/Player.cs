@@ -38,6 +38,7 @@ public static class Player
 	public static void Load(int index)
 	{
 		Host.Load(Scenes.Builders[index]);
+		Host.SetMouse(mouse, false);
 		Console.WriteLine("scene " + SceneNames[index]);
 	}
 

@@ -40,6 +40,7 @@ public static partial class Scenes
 	{
 		var fader = Obj("ScreenFader").AddComponent<ScreenFader_2>();
 		fader.FadeImg = UI("FadeImg", null).AddComponent<Image>();
+		fader.FadeImg.color = Color.black;
 		return fader;
 	}
 

@@ -45,6 +45,13 @@ public static class Play
 {
 	/// <summary>Typed commands, as the player takes them.</summary>
 	public static void Cmd(params string[] lines) { foreach (string l in lines) Player.Run(l); }
+	/// <summary>The scripts' folder, which holds the sample JsonData.</summary>
+	public static string ScriptsFolder()
+	{
+		var d = new DirectoryInfo(AppContext.BaseDirectory);
+		while (!Directory.Exists(Path.Combine(d.FullName, "001_SimpleJSON"))) d = d.Parent;
+		return Path.Combine(d.FullName, "001_SimpleJSON");
+	}
 	public static GameObject Go(string name) { return Host.Find(name); }
 	public static T Get<T>(string name) where T : class { return Host.Find(name).GetComponent<T>(); }
 

@@ -63,6 +63,7 @@ namespace UnityEngine
 			if (!prefab) Host.objects.Add(this);
 		}
 		public Transform transform { get { return (Transform)components[0]; } }
+		internal bool InPrefab { get { return prefab || (transform.parent != null && transform.parent.gameObject.InPrefab); } }
 		public GameObject gameObject { get { return this; } }
 		public bool activeInHierarchy { get { return !destroyed && !prefab && activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 

@@ -43,7 +43,7 @@ namespace UnityEngine
 			foreach (var g in objects) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear();
 			EventSystems.EventSystem.current = null;
-			LevelRequested = -1; mouseTarget = null;
+			LevelRequested = -1; QuitRequested = false; mouseTarget = null;
 			loading = true;
 			try { build(); } finally { loading = false; }
 			foreach (var g in objects.ToList())
@@ -56,7 +56,7 @@ namespace UnityEngine
 		{
 			int n = 1, i = name.LastIndexOf('#');
 			if (i > 0 && int.TryParse(name.Substring(i + 1), out n)) name = name.Substring(0, i); else n = 1;
-			return objects.Where(g => g.name == name && !toDestroy.Contains(g)).Skip(n - 1).FirstOrDefault();
+			return objects.Where(g => g.name == name && !toDestroy.Contains(g) && !g.InPrefab).Skip(n - 1).FirstOrDefault();
 		}
 
 		/// <summary>A template object outside the scene, for Instantiate.</summary>
