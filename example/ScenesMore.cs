@@ -159,6 +159,7 @@ public static partial class Scenes
 		browser.open_button = open.AddComponent<Button>();
 		open.AddComponent<PUIOpenButton>().file_browser = browser;
 		browser.open_button_text = UI("OpenButtonText", open.transform).AddComponent<Text>();
+		Obj("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
 		var item = Host.Prefab("FileListItem");
 		var listItem = item.AddComponent<PUIFileListItem>();
 		listItem.icon_image = Obj("Icon", item.transform).AddComponent<Image>();
