@@ -48,9 +48,9 @@ public static partial class Scenes
 	{
 		var rig = BuildRig(new Vector3(0, 0.3f, -3));
 		rig.astronaut.AddComponent<Animator>();
-		rig.camera.gameObject.AddComponent<Bloom>();
-		rig.camera.gameObject.AddComponent<bloomIntensity>().myBloomAC = Curve(0, 0.2f, 10, 1);
-		rig.camera.gameObject.GetComponent<bloomIntensity>().myBloom = rig.camera.gameObject.GetComponent<Bloom>();
+		var bloom = rig.camera.gameObject.AddComponent<bloomIntensity>();
+		bloom.myBloom = rig.camera.gameObject.AddComponent<Bloom>();
+		bloom.myBloomAC = Curve(0, 0.2f, 10, 1);
 		Backdrop(rig.galaxy, 40);
 		var fader = Fader2();
 
@@ -166,7 +166,8 @@ public static partial class Scenes
 		listItem.file_name_text = Obj("Name", item.transform).AddComponent<Text>();
 		browser.file_list_item_prefab = item;
 
-		Inactive(Quad("OpenFileDialog_FN", null, 0, 1.03f, 0.3f, 0.2f)).AddComponent<OpenFileDialog_FN>().meshRender = Host.Find("OpenFileDialog_FN").GetComponent<MeshRenderer>();
+		var dialog = Inactive(Quad("OpenFileDialog_FN", null, 0, 1.03f, 0.3f, 0.2f));
+		dialog.AddComponent<OpenFileDialog_FN>().meshRender = dialog.GetComponent<MeshRenderer>();
 		var control = Inactive(Obj("AstronautControl", null, 0, 0.5f, 0.35f)).AddComponent<AstronautControl>();
 		control.TargetObj = rig.astronaut.transform;
 		control.moveLimit = new Rect(-0.5f, 0.5f, -0.5f, 0.5f);

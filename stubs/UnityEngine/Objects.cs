@@ -74,9 +74,10 @@ namespace UnityEngine
 		public void SetActive(bool value)
 		{
 			if (activeSelf == value) return;
-			var before = transform.Hierarchy().Where(t => t.gameObject.activeInHierarchy).ToList();
-			activeSelf = value;
-			if (value) Host.Activate(this); else Host.Deactivated(before.Select(t => t.gameObject));
+			if (value) { activeSelf = true; Host.Activate(this); return; }
+			var wasActive = transform.Hierarchy().Select(t => t.gameObject).Where(g => g.activeInHierarchy).ToList();
+			activeSelf = false;
+			Host.Deactivated(wasActive);
 		}
 		public T GetComponent<T>() where T : class { return components.OfType<T>().FirstOrDefault(c => c as Object != null); }
 		public T[] GetComponents<T>() where T : class { return components.OfType<T>().Where(c => c as Object != null).ToArray(); }
