@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -116,14 +115,9 @@ public class DisplayTests
 	[Fact]
 	public void WindowPlacementIsReadFromTheArgumentsBeforeTheScene()
 	{
-		var p = Process.Start(new ProcessStartInfo("dotnet", new[] { typeof(Player).Assembly.Location, "10", "20", "1280", "720", "display" })
-		{ RedirectStandardInput = true, RedirectStandardOutput = true, Environment = { ["SPACEMAN_DATA_PATH"] = ScriptsFolder() } });
-		p.StandardInput.WriteLine("print commandline");
-		p.StandardInput.Close();
-		string output = p.StandardOutput.ReadToEnd();
-		p.WaitForExit();
-		Assert.Contains("Error: DllNotFoundException: Unable to load shared library 'user32.dll'", output);
-		Assert.Contains(", 10, 20, 1280, 720, display]", output);
+		string output = Run(null, new[] { "10", "20", "1280", "720", "display" }, "print commandline");
+		Assert.StartsWith("SetWindowPos 10 20 1280 720\nscene display\n", output);
+		Assert.DoesNotContain("Error", output);
 	}
 
 	[Fact]

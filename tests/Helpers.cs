@@ -52,6 +52,17 @@ public static class Play
 		while (!Directory.Exists(Path.Combine(d.FullName, "001_SimpleJSON"))) d = d.Parent;
 		return Path.Combine(d.FullName, "001_SimpleJSON");
 	}
+	/// <summary>The player as a process: a setting reaches the native stand-in only through a child's environment.</summary>
+	public static string Run(string openFile, string[] args, params string[] lines)
+	{
+		var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet", new[] { typeof(Player).Assembly.Location }.Concat(args))
+		{ RedirectStandardInput = true, RedirectStandardOutput = true, Environment = { ["SPACEMAN_DATA_PATH"] = ScriptsFolder(), ["SPACEMAN_OPEN_FILE"] = openFile } });
+		foreach (string l in lines) p.StandardInput.WriteLine(l);
+		p.StandardInput.Close();
+		string output = p.StandardOutput.ReadToEnd();
+		p.WaitForExit();
+		return output;
+	}
 	public static GameObject Go(string name) { return Host.Find(name); }
 	public static T Get<T>(string name) where T : class { return Host.Find(name).GetComponent<T>(); }
 

@@ -154,12 +154,24 @@ public class ToolsTests
 	}
 
 	[Fact]
-	public void PointerEventsAreLoggedAndTheNativeDialogThrows()
+	public void PointerEventsAreLogged()
 	{
 		Tools();
 		Cmd("active UI_Input true", "click UI_Input", "exit UI_Input");
 		Assert.Equal(new[] { "Enter", "Down", "Up", "Click", "Exit" }, Host.Logs.TakeLast(5));
-		Cmd("active OpenFileDialog_FN true", "wait 0.05", "gui OpenDialog");
-		Assert.StartsWith("Error: DllNotFoundException: Unable to load shared library 'Comdlg32.dll'", Host.Logs.Last());
+	}
+
+	[Fact]
+	public void NativeDialogLoadsThePickedPhotoOntoItsMesh()
+	{
+		string photo = Path.Combine(Directory.CreateTempSubdirectory("spaceman").FullName, "picked.png");
+		File.WriteAllBytes(photo, new Texture2D(8, 8).EncodeToPNG());
+		string[] open = { "active OpenFileDialog_FN true", "wait 0.05", "gui OpenDialog", "wait 0.05", "print OpenFileDialog_FN" };
+		string output = Run(photo, new[] { "tools" }, open);
+		Assert.Contains("Selected file with full path: {0}" + photo + "\n", output);
+		Assert.Contains("tex = (Texture2D)", output);
+		output = Run(photo + ".gone", new[] { "tools" }, open);
+		Assert.Contains("tex = null", output);
+		Assert.DoesNotContain("Error", output);
 	}
 }

@@ -17,10 +17,9 @@ public class VisitorTests
 		return path;
 	}
 
-	static void Register()
-	{
-		Cmd("type NameField Ann", "type EmailField ann@mail.com", "wait 0.05", "send Register InitUser", "wait 0.1", "send UserPlayFlow BtnsClick 2", "wait 2.2");
-	}
+	static readonly string[] Registering = { "type NameField Ann", "type EmailField ann@mail.com", "wait 0.05", "send Register InitUser", "wait 0.1", "send UserPlayFlow BtnsClick 2", "wait 2.2" };
+
+	static void Register() { Cmd(Registering); }
 
 	[Fact]
 	public void RegistrationFormChecksTheEmailRegistersAndTabs()
@@ -88,8 +87,9 @@ public class VisitorTests
 		using var server = new Server();
 		Visit();
 		Register();
-		Cmd("click PhotoButton");
-		Assert.Contains(Host.Logs, l => l.StartsWith("Error: DllNotFoundException"));
+		Cmd("click PhotoButton", "wait 0.1");
+		Assert.DoesNotContain(Host.Logs, l => l.StartsWith("Error"));
+		Assert.False(Go("selectMesh").activeInHierarchy);
 		Cmd("send PhotoButton FileBrowser_FileOpened " + Photo(80, 40), "wait 0.1");
 		Assert.Equal(2f, Go("selectMesh").transform.localScale.x, 3);
 		Assert.True(Go("SelectNext").activeInHierarchy);
@@ -99,6 +99,15 @@ public class VisitorTests
 		Assert.Equal(512, capture.width);
 		Assert.Same(capture, Get<Renderer>("facePlane").material.mainTexture);
 		Assert.Equal(1, Get<SkinnedMesh>("faceSkin").textureRatio);
+		Assert.True(File.Exists(Path.Combine(server.Photos, "1_upload.png")));
+	}
+
+	[Fact]
+	public void PhotoButtonOpensTheNativeDialogAndUploadsThePick()
+	{
+		using var server = new Server();
+		string output = Run(Photo(80, 40), new[] { "visitor" }, Registering.Concat(new[] { "click PhotoButton", "wait 0.1", "print selectMesh", "wait 0.6" }).ToArray());
+		Assert.Contains("selectMesh active=True position=(0.00, 0.00, 0.00) eulerAngles=(-0.00, 0.00, 0.00) localScale=(2.00, 1.00, 1.00)", output);
 		Assert.True(File.Exists(Path.Combine(server.Photos, "1_upload.png")));
 	}
 
