@@ -67,6 +67,14 @@ public class ToolsTests
 
 		Cmd("send FileBrowserSample OpenExample", "send FileBrowser CancelClicked");
 		Assert.False(Go("FileBrowser").activeInHierarchy);
+
+		// Folders open on a second click; the new folder starts with nothing selected.
+		Get<PUIFileBrowser>("FileBrowser").click_directory_once_to_open = false;
+		Cmd("send FileBrowserSample OpenExample", "wait 0.05", "send " + Item("sub2") + " Clicked");
+		Assert.Equal(data, Text("Path"));
+		Cmd("send " + Item("sub2") + " Clicked", "wait 0.05");
+		Assert.Equal(Path.Combine(data, "sub2"), Text("Path"));
+		Assert.False(Get<UnityEngine.UI.Button>("OpenButton").interactable);
 		Environment.SetEnvironmentVariable("SPACEMAN_DATA_PATH", null);
 	}
 

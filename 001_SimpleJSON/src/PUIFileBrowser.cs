@@ -234,11 +234,12 @@ public class PUIFileBrowser : MonoBehaviour
 				if( selected_directory_index == index )
 				{
 					SetDirectory( ( directories[selected_directory_index] ).FullName );
+				}else{
+					selected_file_index = -1;
+					selected_directory_index = index;
+					previous_selected_file_index = -1;
+					previous_selected_directory_index = -1;
 				}
-				selected_file_index = -1;
-				selected_directory_index = index;
-				previous_selected_file_index = -1;
-				previous_selected_directory_index = -1;
 			}
 		}
 		UpdateButtons();
