@@ -56,8 +56,7 @@ public class faceControl2_model : MonoBehaviour {
 	}
 	
 	void Update () {
-		// The else branch reads mf, which is assigned only once this build has run, so the build
-		// must come first.
+		// mf is assigned only once this build has run; until then the else branch is skipped.
 		if(!ifStart &&SkinnedMeshScr.myMesh!=null){
 			ifStart=true;
 			GameObject newFace=new GameObject("newFace");
@@ -77,7 +76,7 @@ public class faceControl2_model : MonoBehaviour {
 			// The original faceSkin stays in the scene for its SkinnedMesh data but is hidden so
 			// only the copy renders.
 			cylinderFaceGo.GetComponent<Renderer>().enabled=false;
-		}else{
+		}else if(ifStart){
 			mf.mesh=SkinnedMeshScr.myMesh;
 		}
 	}

@@ -72,7 +72,7 @@ public class faceControl2_model_2 : MonoBehaviour {
 			newFace.transform.rotation=cylinderFaceGo.transform.rotation;
 			newFace.transform.localScale=cylinderFaceGo.transform.lossyScale;
 			cylinderFaceGo.GetComponent<Renderer>().enabled=false;
-		}else{
+		}else if(ifStart){
 			mf.mesh=SkinnedMeshScr.myMesh;
 		}
 	}
