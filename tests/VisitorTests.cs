@@ -60,13 +60,21 @@ public class VisitorTests
 		Assert.Equal("subtitle2", steps.subTittle.sprite.name);
 		Assert.Equal(new Vector3(0, 1.03f, -0.202f), cam.position);
 		Cmd("send UserPlayFlow BtnsClick 3", "wait 2.1");
-		Assert.Equal(new Vector3(0, 0.556f, -0.202f), cam.position);
+		// The blend's last frame falls just short of its end, by how the clock rounds.
+		Assert.True((new Vector3(0, 0.556f, -0.202f) - cam.position).magnitude < 0.001f);
 		Assert.False(Go("CameraCtrl_Face").activeInHierarchy);
 		Assert.True(Go("CameraCtrl_Body").activeInHierarchy);
 		Cmd("send UserPlayFlow BtnsClick 4", "wait 0.6");
 		Assert.Equal(new Vector3(0, -0.03f, -3.08f), cam.position);
 		Assert.True(Go("CameraCtrl_Photo").activeInHierarchy);
 		Assert.Equal("subtitle4", steps.subTittle.sprite.name);
+		// Back to the face and to the body again, each a move and not a jump.
+		Cmd("send UserPlayFlow BtnsClick 2", "wait 0.05");
+		Assert.True(cam.position.y < 1.02f);
+		Cmd("wait 1.1", "send UserPlayFlow BtnsClick 4", "wait 0.05");
+		Assert.True(cam.position.y > 0);
+		Cmd("wait 0.6");
+		Assert.Equal(new Vector3(0, -0.03f, -3.08f), cam.position);
 	}
 
 	[Fact]

@@ -289,6 +289,7 @@ public class switchMode_2 : MonoBehaviour
 			stateCount = 0;
 
 			myStartTime = Time.time;
+			fadeFaceTimer = 0f;
 		}
 		else if(num == 100)
 		{	//	face back to Body
@@ -307,6 +308,7 @@ public class switchMode_2 : MonoBehaviour
 			foreach (GameObject obj in BodyUI) {
 				obj.SetActive (false);
 			}
+			fadeFaceTimer = 0f;
 		}
 	}
 }
