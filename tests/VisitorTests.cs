@@ -27,6 +27,10 @@ public class VisitorTests
 		using var server = new Server();
 		Visit();
 		Assert.Contains("ExternalCall webNewUserDialog()", Host.Logs);
+		new GameObject("second").AddComponent<userPlayFlow_2>().api = Get<WebAPI>("WebAPI");
+		Cmd("wait 0.05");
+		Assert.Single(Host.Logs, "ExternalCall webNewUserDialog()");
+		Assert.Equal("UserPlayFlow", Get<WebAPI>("WebAPI").callbackCatcher.name);
 		Cmd("key Tab");
 		Assert.Equal("EmailField", EventSystem.current.currentSelectedGameObject.name);
 		Cmd("key Tab");

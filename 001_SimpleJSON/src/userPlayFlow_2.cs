@@ -34,9 +34,11 @@ public class userPlayFlow_2 : MonoBehaviour {
 		stepCtrl = GetComponent<StepController>();
 		
 		// Destroy removes only this component, not its GameObject, and takes effect after the
-		// frame, so the rest of Start still runs on a duplicate.
-		if (Instance != this) 
+		// frame, so a duplicate returns at once.
+		if (Instance != this) {
 			Destroy(this);    
+			return;
+		}
 		
 		api.callbackCatcher = this.gameObject;     
 
