@@ -220,11 +220,22 @@ public class VisitorTests
 		using var server = new Server();
 		Visit();
 		Register();
-		Cmd("drag eyeHandle_L 20 0", "send UserPlayFlow BtnsClick 3", "wait 0.05", "send Calibrate SaveFace", "wait 0.2");
-		Assert.True(File.Exists(Path.Combine(server.Photos, "1_thumbnail.png")));
-		var face = SimpleJSON.JSON.Parse(GetUser(server)["facedata_json"]);
-		Assert.Equal(0.34f, face["faceScale"].AsFloat);
-		Assert.Equal(Go("eye_L").transform.localPosition.x, face["eyeL"][0].AsFloat, 4);
+		// A locale whose decimal separator is a comma still writes JSON numbers.
+		var culture = System.Globalization.CultureInfo.CurrentCulture;
+		var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		System.Globalization.CultureInfo.CurrentCulture = comma;
+		try
+		{
+			Cmd("drag eyeHandle_L 20 0", "send UserPlayFlow BtnsClick 3", "wait 0.05", "send Calibrate SaveFace", "wait 0.2");
+			Assert.True(File.Exists(Path.Combine(server.Photos, "1_thumbnail.png")));
+			var face = SimpleJSON.JSON.Parse(GetUser(server)["facedata_json"]);
+			Assert.Equal(0.34f, face["faceScale"].AsFloat);
+			Assert.Equal(Go("eye_L").transform.localPosition.x, face["eyeL"][0].AsFloat, 4);
+			var pose = SimpleJSON.JSON.Parse(Get<DataManager>("DataManager").GetBodyDate());
+			Assert.Equal(Go("HandL").transform.localPosition.x, pose["handLeft"][0].AsFloat, 4);
+		}
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 	}
 
 	static SimpleJSON.JSONNode GetUser(Server server)
