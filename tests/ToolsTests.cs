@@ -181,5 +181,8 @@ public class ToolsTests
 		output = Run(photo + ".gone", new[] { "tools" }, open);
 		Assert.Contains("tex = null", output);
 		Assert.DoesNotContain("Error", output);
+		// The filter offers no TIFF, which the texture loader can't read.
+		File.Move(photo, Path.ChangeExtension(photo, ".tif"));
+		Assert.Contains("tex = null", Run(Path.ChangeExtension(photo, ".tif"), new[] { "tools" }, open));
 	}
 }

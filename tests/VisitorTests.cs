@@ -121,6 +121,11 @@ public class VisitorTests
 		string output = Run(Photo(80, 40), new[] { "visitor" }, Registering.Concat(new[] { "click PhotoButton", "wait 0.1", "print selectMesh", "wait 0.6" }).ToArray());
 		Assert.Contains("selectMesh active=True position=(0.00, 0.00, 0.00) eulerAngles=(-0.00, 0.00, 0.00) localScale=(2.00, 1.00, 1.00)", output);
 		Assert.True(File.Exists(Path.Combine(server.Photos, "1_upload.png")));
+		// A TIFF, which the texture loader can't read, is not offered.
+		string tif = Path.ChangeExtension(Photo(80, 40), ".tif");
+		File.WriteAllText(tif, "II*");
+		output = Run(tif, new[] { "visitor" }, Registering.Concat(new[] { "click PhotoButton", "wait 0.1", "print selectMesh" }).ToArray());
+		Assert.Contains("selectMesh active=False", output);
 	}
 
 	[Fact]

@@ -23,7 +23,7 @@ public class OpenFileDialog_FN : MonoBehaviour
 			// The native dialog needs the struct's byte size set before the call.
 			ofn.structSize = Marshal.SizeOf(ofn);
 			// Filter entries are null-separated, and the list ends with a double null.
-			ofn.filter = "Image\0" + "*.jpg;" + "*.png;" + "*.tif;" + "*.bmp" + "\0\0" ;
+			ofn.filter = "Image\0" + "*.jpg;" + "*.png" + "\0\0" ;
 			// Output buffers: the selected path can take up to 256 chars, the title 64.
 			ofn.file = new string(new char[256]);
 			ofn.maxFile = ofn.file.Length; 
@@ -33,7 +33,7 @@ public class OpenFileDialog_FN : MonoBehaviour
 			ofn.title = "Open Project";
 			ofn.defExt = "JPG";//显示文件的类型  
 			//注意 一下项目不一定要全选 但是0x00000008项不要缺少  
-			ofn.flags = 0x00080000 | 0x00001000 | 0x00000200 | 0x00000800 | 0x00000008;//OFN_EXPLORER|OFN_FILEMUSTEXIST|OFN_PATHMUSTEXIST| OFN_ALLOWMULTISELECT|OFN_NOCHANGEDIR  
+			ofn.flags = 0x00080000 | 0x00001000 | 0x00000800 | 0x00000008;//OFN_EXPLORER|OFN_FILEMUSTEXIST|OFN_PATHMUSTEXIST|OFN_NOCHANGEDIR  
 
 			// Blocks until the user closes the dialog. It returns false on cancel, and then
 			// nothing is loaded.

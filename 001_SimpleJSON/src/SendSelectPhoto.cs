@@ -18,7 +18,7 @@ public class SendSelectPhoto : MonoBehaviour, IPointerDownHandler
 
 		ofn.structSize = Marshal.SizeOf(ofn);
 
-			ofn.filter = "Image\0" + "*.jpg;" + "*.png;" + "*.tif;" + "*.bmp" + "\0\0" ;
+			ofn.filter = "Image\0" + "*.jpg;" + "*.png" + "\0\0" ;
 
 		ofn.file = new string(new char[256]);
 		ofn.maxFile = ofn.file.Length;
@@ -31,7 +31,7 @@ public class SendSelectPhoto : MonoBehaviour, IPointerDownHandler
 
 		ofn.defExt = "JPG";//显示文件的类型  
 						   //注意 一下项目不一定要全选 但是0x00000008项不要缺少  
-		ofn.flags = 0x00080000 | 0x00001000 | 0x00000200 | 0x00000800 | 0x00000008;//OFN_EXPLORER|OFN_FILEMUSTEXIST|OFN_PATHMUSTEXIST| OFN_ALLOWMULTISELECT|OFN_NOCHANGEDIR  
+		ofn.flags = 0x00080000 | 0x00001000 | 0x00000800 | 0x00000008;//OFN_EXPLORER|OFN_FILEMUSTEXIST|OFN_PATHMUSTEXIST|OFN_NOCHANGEDIR  
 
 		if (DllTest.GetOpenFileName(ofn))
 		{

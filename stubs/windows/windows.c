@@ -4,6 +4,7 @@
 #include <stdint.h>
 #include <stdlib.h>
 #include <string.h>
+#include <strings.h>
 #include <sys/stat.h>
 
 /* Laid out as OpenFileName in OpenFileDialog_FN.cs; CharSet.Auto marshals its strings as UTF-8. */
@@ -58,12 +59,31 @@ int SetWindowPos(void *hwnd, int insertAfter, int x, int y, int cx, int cy, unsi
 	return 1;
 }
 
-/* The file picked in the dialog is the setting SPACEMAN_OPEN_FILE; none, or no such file, is a cancel. */
+/* Whether the filter ("Name\0*.jpg;*.png\0...\0\0") shows the file, as the dialog lists only those; no filter shows all. */
+static int shown(const char *filter, const char *path)
+{
+	const char *ext = strrchr(path, '.');
+	if (filter == NULL) return 1;
+	while (*filter)
+	{
+		const char *p = filter + strlen(filter) + 1;
+		filter = p + strlen(p) + 1;
+		while (*p)
+		{
+			size_t n = strcspn(p, ";");
+			if (ext != NULL && p[0] == '*' && strlen(ext) == n - 1 && strncasecmp(p + 1, ext, n - 1) == 0) return 1;
+			p += n + (p[n] == ';');
+		}
+	}
+	return 0;
+}
+
+/* The file picked in the dialog is the setting SPACEMAN_OPEN_FILE; none, no such file, or one the filter doesn't show, is a cancel. */
 int GetOpenFileName(OpenFileName *ofn)
 {
 	const char *path = getenv("SPACEMAN_OPEN_FILE");
 	struct stat st;
-	if (path == NULL || stat(path, &st) != 0 || !S_ISREG(st.st_mode) || strlen(path) >= (size_t)ofn->maxFile) return 0;
+	if (path == NULL || stat(path, &st) != 0 || !S_ISREG(st.st_mode) || !shown(ofn->filter, path) || strlen(path) >= (size_t)ofn->maxFile) return 0;
 	strcpy(ofn->file, path);
 	return 1;
 }
