@@ -118,6 +118,8 @@ public class DisplayTests
 		string output = Run(null, new[] { "10", "20", "1280", "720", "display" }, "print commandline");
 		Assert.StartsWith("SetWindowPos 10 20 1280 720\nscene display\n", output);
 		Assert.DoesNotContain("Error", output);
+		// Without the numbers the window keeps its place and size.
+		Assert.DoesNotContain("SetWindowPos", Run(null, new[] { "display" }, "wait 0.05"));
 	}
 
 	[Fact]

@@ -21,7 +21,7 @@ public class commandline : MonoBehaviour {
         {
             arguments = System.Environment.GetCommandLineArgs();
             // Four numbers after the executable path give x, y, width and height; with fewer,
-            // screenPosition stays all zero.
+            // the window keeps its place and size.
             if (arguments.Length > 4)
             {
                 // int.Parse throws on any non-integer argument.
@@ -30,6 +30,9 @@ public class commandline : MonoBehaviour {
             // Replaces the whole window style of whichever window is in the foreground.
             SetWindowLong(GetForegroundWindow(), GWL_STYLE, WS_BORDER);
             // An insert-after of 0 puts the window at the top of the z-order.
-            bool isSetWindowPosSucceed = SetWindowPos(GetForegroundWindow(), 0, (int)screenPosition.x, (int)screenPosition.y, (int)screenPosition.width, (int)screenPosition.height, SWP_SHOWWINDOW);
+            if (arguments.Length > 4)
+            {
+                bool isSetWindowPosSucceed = SetWindowPos(GetForegroundWindow(), 0, (int)screenPosition.x, (int)screenPosition.y, (int)screenPosition.width, (int)screenPosition.height, SWP_SHOWWINDOW);
+            }
         }
 }
