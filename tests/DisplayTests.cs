@@ -97,6 +97,9 @@ public class DisplayTests
 		Assert.Equal(1.5f, Get<Light>("light2").intensity);
 		Cmd("gui Save");
 		Show(DataPath());
+		Cmd("wait 0.05");
+		Assert.Equal(0.25f, Get<Renderer>("screen2").material.color.a);
+		Assert.Equal(1.5f, Get<Light>("light2").intensity);
 		Cmd("key G", "wait 0.05");
 		Environment.SetEnvironmentVariable("SPACEMAN_PREFS", null);
 		Assert.Equal(new[] { "slider 0 = 0.5", "slider 1 = 0.25", "slider 2 = 1.5" }, Host.GuiDrawn.Where(d => d.StartsWith("slider")));

@@ -45,6 +45,9 @@ public class FixCtrl : MonoBehaviour
         else{
             light2Value = PlayerPrefs.GetFloat("light2Value");
         }
+        screen1.material.color = new Color(0,0,0,screen1Value);
+        screen2.material.color = new Color(0,0,0,screen2Value);
+        light2.intensity =light2Value;
      
     }
     void Update()
