@@ -71,9 +71,10 @@ public class WebAPI : MonoBehaviour
 	{
 
 		var json = SimpleJSON.JSON.Parse (jsonData);
-		// The error is only logged; the fields are still read and userDataOK is still sent.
+		// An error is only logged, and no userDataOK is sent.
 		if (json ["error"] != null) {
 			Debug.Log ("Error: " + json ["error"]);
+			return;
 		}
 
 		this.userId = json ["user_id"].AsInt;
