@@ -112,6 +112,9 @@ public class VisitorTests
 		Assert.Same(capture, Get<Renderer>("facePlane").material.mainTexture);
 		Assert.Equal(1, Get<SkinnedMesh>("faceSkin").textureRatio);
 		Assert.True(File.Exists(Path.Combine(server.Photos, "1_upload.png")));
+		// Another photo is fitted into the same box, not into the last one's.
+		Cmd("send PhotoButton FileBrowser_FileOpened " + Photo(40, 80), "wait 0.1");
+		Assert.Equal(new Vector3(0.5f, 1, 1), Go("selectMeshImage").transform.localScale);
 	}
 
 	[Fact]

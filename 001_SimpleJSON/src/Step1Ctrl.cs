@@ -30,6 +30,7 @@ public class Step1Ctrl : MonoBehaviour
 
 
     Rect myRect;
+    Vector3 orgScale;
 
     public GameObject selectNextButton;
 
@@ -152,9 +153,12 @@ public class Step1Ctrl : MonoBehaviour
     {
         selectMeshImage.material.mainTexture = tex2D;
        
-        Vector3 orgScale = selectMeshImage.transform.localScale;
+        // Every photo is fitted into the box the image had before the first one.
+        if (orgScale == Vector3.zero)
+            orgScale = selectMeshImage.transform.localScale;
+        selectMeshImage.transform.localScale = orgScale;
 
-        // Fits the longer side. A square photo keeps its scale.
+        // Fits the longer side. A square photo keeps the box's scale.
         if (tex2D.height > tex2D.width)
         {
             selectMeshImage.transform.localScale = new Vector3(orgScale.y * tex2D.width / tex2D.height, orgScale.y, 1);
