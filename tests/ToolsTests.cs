@@ -182,7 +182,8 @@ public class ToolsTests
 		Assert.Contains("tex = null", output);
 		Assert.DoesNotContain("Error", output);
 		// The filter offers no TIFF, which the texture loader can't read.
-		File.Move(photo, Path.ChangeExtension(photo, ".tif"));
-		Assert.Contains("tex = null", Run(Path.ChangeExtension(photo, ".tif"), new[] { "tools" }, open));
+		string tif = Path.ChangeExtension(photo, ".tif");
+		File.Move(photo, tif);
+		Assert.Contains("tex = null", Run(tif, new[] { "tools" }, open));
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -125,7 +126,7 @@ public class VisitorTests
 		Assert.Contains("selectMesh active=True position=(0.00, 0.00, 0.00) eulerAngles=(-0.00, 0.00, 0.00) localScale=(2.00, 1.00, 1.00)", output);
 		Assert.True(File.Exists(Path.Combine(server.Photos, "1_upload.png")));
 		// A TIFF, which the texture loader can't read, is not offered.
-		string tif = Path.ChangeExtension(Photo(80, 40), ".tif");
+		string tif = Path.Combine(Path.GetTempPath(), "spaceman.tif");
 		File.WriteAllText(tif, "II*");
 		output = Run(tif, new[] { "visitor" }, Registering.Concat(new[] { "click PhotoButton", "wait 0.1", "print selectMesh" }).ToArray());
 		Assert.Contains("selectMesh active=False", output);
@@ -229,10 +230,10 @@ public class VisitorTests
 		Visit();
 		Register();
 		// A locale whose decimal separator is a comma still writes JSON numbers.
-		var culture = System.Globalization.CultureInfo.CurrentCulture;
-		var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+		var culture = CultureInfo.CurrentCulture;
+		var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
 		comma.NumberFormat.NumberDecimalSeparator = ",";
-		System.Globalization.CultureInfo.CurrentCulture = comma;
+		CultureInfo.CurrentCulture = comma;
 		try
 		{
 			Cmd("drag eyeHandle_L 20 0", "send UserPlayFlow BtnsClick 3", "wait 0.05", "send Calibrate SaveFace", "wait 0.2");
@@ -243,7 +244,7 @@ public class VisitorTests
 			var pose = SimpleJSON.JSON.Parse(Get<DataManager>("DataManager").GetBodyDate());
 			Assert.Equal(Go("HandL").transform.localPosition.x, pose["handLeft"][0].AsFloat, 4);
 		}
-		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+		finally { CultureInfo.CurrentCulture = culture; }
 	}
 
 	static SimpleJSON.JSONNode GetUser(Server server)
